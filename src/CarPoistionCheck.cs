@@ -33,7 +33,7 @@ private void OnTriggerEnter(Collider other)
  {
       position = collided;
       // Coins are added before the place check, so a losing player is paid too.
-      PlayerPrefs.SetInt("Ali", PlayerPrefs.GetInt("Ali") + 500);
+      PlayerPrefs.SetInt("Total_Earning", PlayerPrefs.GetInt("Total_Earning") + 500);
       FirstPosition.text = Get_UserName.Name;
       Coins.text = 500.ToString();
 

@@ -1199,10 +1199,7 @@ public class VehicleControl : MonoBehaviour
                     wheelcolliders.GetComponent<WheelCollider>().radius = tireMesh.bounds.size.y / wheel.tireObj.GetComponentsInChildren<MeshRenderer>().Length / 2 / transform.localScale.y; //set radius :D
                     }
                 }
-            // GetComponentsInChildren includes the object's own renderer, so this branch only runs
-            // when there are no renderers at all. The check above has already returned in that
-            // case.
-            if (wheel.tireObj.GetComponentsInChildren<MeshRenderer>().Length == 0) //else, if it's one and that's on the same tired object, make the radius according to that mesh renderer
+            if (wheel.tireObj.GetComponent<MeshRenderer>()) //else, if it's one and that's on the same tired object, make the radius according to that mesh renderer
                 {
                 wheelcolliders.GetComponent<WheelCollider>().radius = wheel.tireObj.GetComponent<MeshRenderer>().bounds.size.y / 2 / transform.localScale.y;
                 }

@@ -84,6 +84,7 @@ public class Weapon_Selection_Script : MonoBehaviour {
 		}
 	
 		print ("First Check =" + PlayerPrefs.GetInt ("car_Buyed0"));
+		MoPubManager.OnRewardedVideoClosedEvent += onRewardedVideoClosedEvent;
 
 	}
 
@@ -130,7 +131,7 @@ public class Weapon_Selection_Script : MonoBehaviour {
 		Vehicles [assigner].gameObject.SetActive (true);
 		
 		SpeedBars [assigner].gameObject.SetActive (true);
-		
+		Show_Vehicle_State ();
 	}
 	
 	public void Left_Button_Pressed()
@@ -146,14 +147,12 @@ public class Weapon_Selection_Script : MonoBehaviour {
 		Checker = Checker - 1;
 		V_Price_Text.enabled = true;
 
-		// For Checker of 0 or less, Temp becomes SpeedBars.Length. For example, -1 with 4 bars
-		// gives 4 - 1 + 1 = 4, so the index is 0 and the next left press gives 3.
+		// For Checker of 0 or less, Temp becomes SpeedBars.Length + Checker. For example, -1 with
+		// 4 bars gives 4 - 1 = 3, the last vehicle.
 		if (Checker<=0) {
 			int Temp = 0;
 			Temp = Vehicles.Length + Checker;
 			Temp=SpeedBars.Length + Checker;
-			Checker = Math.Abs (Checker);
-			Temp += Checker;
 			Checker = Temp;
 			
 			
@@ -167,8 +166,18 @@ public class Weapon_Selection_Script : MonoBehaviour {
 		print ("Left Button PlayerPref " + PlayerPrefs.GetInt ("Selected_Gun"));
 		Vehicles [assigner].gameObject.SetActive (true);
 		SpeedBars [assigner].gameObject.SetActive (true);
-
+		Show_Vehicle_State ();
 		
+	}
+
+	// The browsed vehicle's price, and Lock and buy_Button while it is not owned, Select_Button once it is.
+	void Show_Vehicle_State()
+	{
+		bool owned = PlayerPrefs.GetInt ("car_Buyed" + assigner) == 1;
+		V_Price_Text.text = ""+Vehicles_Price [assigner];
+		Lock.SetActive (!owned);
+		buy_Button.SetActive (!owned);
+		Select_Button.SetActive (owned);
 	}
 	
 	
@@ -320,5 +329,6 @@ public class Weapon_Selection_Script : MonoBehaviour {
 
 	void OnDisable()
 	{
+		MoPubManager.OnRewardedVideoClosedEvent -= onRewardedVideoClosedEvent;
 	}
 	}

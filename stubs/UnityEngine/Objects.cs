@@ -126,6 +126,11 @@ namespace UnityEngine
             return components.OfType<T>().FirstOrDefault();
         }
 
+        public T[] GetComponents<T>()
+        {
+            return components.OfType<T>().ToArray();
+        }
+
         public T[] GetComponentsInChildren<T>()
         {
             List<T> found = new List<T>(components.OfType<T>());
