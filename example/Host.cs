@@ -224,7 +224,7 @@ public static class Host
             return "[" + string.Join(", ", list.Cast<object>().Select(x => Describe(x, depth + 1))) + "]";
         Type type = v.GetType();
         Type declaring = type.GetMethod("ToString", Type.EmptyTypes).DeclaringType;
-        if (depth < 2 && (declaring == typeof(object) || declaring == typeof(ValueType)))
+        if (depth < 4 && (declaring == typeof(object) || declaring == typeof(ValueType)))
             return "{" + string.Join(", ", type.GetFields().Select(f => f.Name + "=" + Describe(f.GetValue(v), depth + 1))) + "}";
         return Convert.ToString(v, CultureInfo.InvariantCulture);
     }
