@@ -217,7 +217,7 @@ public static class Host
         if (v == null || v is Object u && !u)
             return "None";
         if (v is Object named)
-            return named.name;
+            return named.name ?? named.GetType().Name;
         if (v is string s)
             return "\"" + s + "\"";
         if (v is IEnumerable list)

@@ -44,6 +44,17 @@ public class RaceTests
     }
 
     [Fact]
+    public void Car_without_wheels_turns_its_controller_off()
+    {
+        Play.Start();
+        GameObject kart = new GameObject("Kart");
+        kart.AddComponent<Rigidbody>();
+        VehicleControl control = kart.AddComponent<VehicleControl>();
+        Assert.Contains("no adequite wheels found", Play.Do("frames 1"));
+        Assert.False(control.enabled);
+    }
+
+    [Fact]
     public void Automatic_gears_shift_up_with_speed_and_down_when_it_drops()
     {
         VehicleControl car = Play.Race();
@@ -152,6 +163,8 @@ public class RaceTests
         car.GetComponent<Rigidbody>().velocity = new Vector3(8, 0, 10);
         Play.Do("frames 100");
         Assert.Equal(10, cam.eulerAngles.z, 1);
+        car.gameObject.SetActive(false);
+        Assert.DoesNotContain("Error", Play.Do("frames 5"));
     }
 
     [Fact]

@@ -18,7 +18,14 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
+        static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
+
+        /// <summary>A folder that exists, as on a device; the host or a test may point it elsewhere.</summary>
+        public static string persistentDataPath
+        {
+            get { return Directory.CreateDirectory(dataPath).FullName; }
+            set { dataPath = value; }
+        }
         public static string streamingAssetsPath = Path.Combine(Environment.CurrentDirectory, "StreamingAssets");
     }
 
@@ -51,7 +58,6 @@ namespace UnityEngine
 
         static void Save()
         {
-            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllLines(FilePath, All.Select(p => p.Key + "=" + p.Value));
         }
 
@@ -78,13 +84,14 @@ namespace UnityEngine
 
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        static readonly HttpClient client = new HttpClient();
+        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         readonly Task<byte[]> load;
 
         public WWW(string url)
         {
             load = url.StartsWith("http") ? client.GetByteArrayAsync(url) : Task.Run(() => File.ReadAllBytes(url));
-            ((IAsyncResult)load).AsyncWaitHandle.WaitOne(url.StartsWith("http") ? 0 : -1);
+            // Waits here, so that a frame never ends with the download half done.
+            ((IAsyncResult)load).AsyncWaitHandle.WaitOne();
         }
 
         public bool isDone { get { return load.IsCompleted; } }
