@@ -78,7 +78,7 @@ public static class Host
                     Show();
                     break;
                 case "inspect":
-                    Inspect(Find(w[1]));
+                    Inspect(Find(string.Join(" ", w.Skip(1))));
                     break;
                 default:
                     throw new ArgumentException("unknown command");
@@ -97,9 +97,14 @@ public static class Host
         return float.Parse(s, CultureInfo.InvariantCulture);
     }
 
+    /// <summary>An active object by name, or by a path of names such as WheelColliders/Tire_FL.</summary>
     static GameObject Find(string name)
     {
-        GameObject go = GameObject.Find(name);
+        string[] path = name.Split('/');
+        GameObject go = GameObject.Find(path[0]);
+        foreach (string part in path.Skip(1))
+            go = go == null ? null : Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).gameObject)
+                .FirstOrDefault(c => c.activeInHierarchy && c.name == part);
         if (go == null)
             throw new ArgumentException("no active object named " + name);
         return go;
@@ -216,8 +221,11 @@ public static class Host
     {
         if (v == null || v is Object u && !u)
             return "None";
-        if (v is Object named)
-            return named.name ?? named.GetType().Name;
+        if (v is GameObject || v is Component)
+            return ((Object)v).name;
+        if (v is Object asset)
+            return (asset.name ?? asset.GetType().Name) + " {" + string.Join(", ", v.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
+                .Where(p => p.Name != "name").Select(p => p.Name + "=" + Describe(p.GetValue(v), depth + 1))) + "}";
         if (v is string s)
             return "\"" + s + "\"";
         if (v is IEnumerable list)
