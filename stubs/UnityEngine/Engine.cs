@@ -160,11 +160,14 @@ namespace UnityEngine
         internal static void Deactivate(GameObject o)
         {
             foreach (Behaviour b in o.components.OfType<Behaviour>().ToList())
-            {
-                coroutines.RemoveAll(c => c.owner == b);
-                if (b.awoken && b.enabled)
-                    Call(b, "OnDisable", null);
-            }
+                Disable(b);
+        }
+
+        static void Disable(Behaviour b)
+        {
+            coroutines.RemoveAll(c => c.owner == b);
+            if (b.awoken && b.enabled)
+                Call(b, "OnDisable", null);
         }
 
         static void DestroyNow(Object obj)
@@ -173,10 +176,11 @@ namespace UnityEngine
                 return;
             if (obj is GameObject go)
             {
-                foreach (GameObject o in Tree(go).ToList())
+                List<GameObject> tree = Tree(go).ToList();
+                foreach (GameObject o in tree.Where(o => o.activeInHierarchy).ToList())
+                    Deactivate(o);
+                foreach (GameObject o in tree)
                 {
-                    if (o.activeInHierarchy)
-                        Deactivate(o);
                     o.destroyed = true;
                     foreach (Component c in o.components)
                         c.destroyed = true;
@@ -188,11 +192,7 @@ namespace UnityEngine
             else if (obj is Component c)
             {
                 if (c is Behaviour b && c.gameObject.activeInHierarchy)
-                {
-                    coroutines.RemoveAll(r => r.owner == b);
-                    if (b.awoken && b.enabled)
-                        Call(b, "OnDisable", null);
-                }
+                    Disable(b);
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
             }
