@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -55,6 +56,8 @@ public class GifTests
         image.texture = null;
         Play.Do("click OnClickDisplayButton");
         Assert.NotNull(image.texture);
+        typeof(UniGifTest).GetField("m_uniGifImage", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Play.Get<UniGifTest>("Gif_Button"), null);
+        Assert.DoesNotContain("Error", Play.Do("click OnClickDisplayButton"));
     }
 
     [Fact]

@@ -110,6 +110,9 @@ public class RaceTests
         Play.Do("frames 80");
         Assert.Null(Play.Obj("CRASH!!"));
         Assert.Null(Play.Obj("Crash_Particle(Clone)"));
+        Play.Get<VehicleControl>("Player").CrashEffects.crashSounds = new AudioClip[0];
+        Play.Do("hit Player 0 0.5 3 8");
+        Assert.Null(Play.Obj("Crash_Particle(Clone)"));
     }
 
     [Fact]
