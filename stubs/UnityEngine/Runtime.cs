@@ -96,10 +96,10 @@ namespace UnityEngine
 
         public bool isDone { get { return load.IsCompleted; } }
         public override bool keepWaiting { get { return !isDone; } }
-        public byte[] bytes { get { return isDone && load.Status == TaskStatus.RanToCompletion ? load.Result : new byte[0]; } }
+        public byte[] bytes { get { return load.Status == TaskStatus.RanToCompletion ? load.Result : new byte[0]; } }
         public string error
         {
-            get { return isDone && load.IsFaulted ? load.Exception.InnerException.Message : null; }
+            get { return load.IsFaulted ? load.Exception.InnerException.Message : null; }
         }
         public void Dispose() { }
     }
