@@ -141,6 +141,8 @@ public class MyGifHandler : MonoBehaviour {
 
                 StartCoroutine (SetTextureTo (path, name, id, loopcount, width, height, txtlines));
                 
+            } else {
+                IsLoadingAnyFromPersistance = false;
             }
         }
     }
@@ -149,7 +151,7 @@ public class MyGifHandler : MonoBehaviour {
     {
         List<UniGif.GifTexture> mygif = new List<UniGif.GifTexture> ();
         int delay_i = 5;
-        for (int i = 0; i < loopCount; i++) {
+        for (int i = 0; i < content.Length - 5; i++) { // one delay line a frame
             if (File.Exists (FullPath + i + Gifs.TextureExtention)) {
                 byte[] bytes = File.ReadAllBytes (FullPath + i + Gifs.TextureExtention);
                 Texture2D texture2D = new Texture2D (width, height);

@@ -123,7 +123,7 @@ public class MyGifs{
             width = int.Parse (txtlines [3]);
             height = int.Parse (txtlines [4]);
             List<UniGif.GifTexture> gfftextures = new List<UniGif.GifTexture> ();
-            for (int i = 0; i < loopcount; i++) {
+            for (int i = 0; i < txtlines.Length - 5; i++) { // one delay line a frame
                 if (File.Exists (path + i + TextureExtention)) {
                     byte[] bytes = File.ReadAllBytes (path + i + TextureExtention);
                     Texture2D texture2D = new Texture2D (width, height);

@@ -81,6 +81,7 @@ public class StuntDetector : MonoBehaviour {
 
 			if ((Mathf.Abs(avgSlip) >= advanced.slipLimit) && (rb.velocity.magnitude > 10)) {
 				drifting = true;
+				break; // one slipping wheel is a drift
 			}
 			else {
 				drifting = false;

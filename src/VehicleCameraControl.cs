@@ -115,7 +115,8 @@ public class VehicleCameraControl : MonoBehaviour {
 
 		transform.LookAt (playerCar);
 
-		// Roll is limited to ±10° even though tiltAngle is kept up to ±35.
-		transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, Mathf.Clamp(tiltAngle, -10, 10));
+		// With useTilt, roll follows tiltAngle, limited to ±maximumTilt.
+		if(useTilt)
+			transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, Mathf.Clamp(tiltAngle, -maximumTilt, maximumTilt));
 	}
 }

@@ -121,6 +121,7 @@ public class VehicleControl : MonoBehaviour
 
     #region Hidden Private Objects
     private float timer = 0f;
+    private float timerStamp = -1f;
     private float newRotValueMotor = 0f;
     private float newRotValueIdle = 0f;
     private float speedSteerFactor = 0f;
@@ -314,8 +315,7 @@ public class VehicleControl : MonoBehaviour
 		{
 			foreach(WheelData wheelData in m_wheelDatas)
 			{
-				// The current collider's friction is written into every wheel data on each pass,
-				// so each wheel data ends up holding the last wheel's friction.
+				if (wheelData.wheel != wheel) continue; // each wheel data keeps its own wheel's friction
 				wheelData.forwardSlip = wheel.collider.forwardFriction;
 				wheelData.sidewaySlip = wheel.collider.sidewaysFriction;
 			}
@@ -598,13 +598,17 @@ public class VehicleControl : MonoBehaviour
         {
             foreach (WheelData wheelData in m_wheelDatas)
             {
+                if (wheelData.wheel != wheel) continue;
                 //if the steering is above 50% and the handbrake isn't being held, by the following time speed will increase
                 if (Mathf.Abs(steerInput) > 0.5f && !reversing && throttle > 0.5f && !handBraking && m_currentSpeed < 35)
                 {
-                    // The timer sits inside both loops, so it advances by deltaTime once for each
-                    // wheel and wheel-data pair on every call. That makes slipTime run out faster
-                    // than real seconds when there are several wheels.
-                    timer += Time.deltaTime; //creates a timer that changes wheel collider slip values after a certain point
+                    // Spinouts runs for each wheel, and Braking calls it once per wheel, so the
+                    // timer advances only on the first call of each step, keeping slipTime in seconds.
+                    if (timerStamp != Time.time)
+                    {
+                        timer += Time.deltaTime; //creates a timer that changes wheel collider slip values after a certain point
+                        timerStamp = Time.time;
+                    }
                 }
                 else
                 {
@@ -900,8 +904,9 @@ public class VehicleControl : MonoBehaviour
 					// Slow down the vehicle if brake is pressed and we are not giving throttle
 					// and the car is above a certain speed threshold
 
-					if (Mathf.Abs(throttle) < 1 && !Shifting && m_Rigidbody.velocity.magnitude > 20)
+					if (Mathf.Abs(throttle) < 1 && throttle <= 0 && !Shifting && m_Rigidbody.velocity.magnitude > 20)
                     {
+                        handBraking = false;
                         wheel.collider.brakeTorque = maxBrakeTorque * 0.025f;
 
 						if(wheel.motor)
@@ -928,8 +933,8 @@ public class VehicleControl : MonoBehaviour
                         wheel.collider.brakeTorque = 0;
                         foreach (WheelData wheelData in m_wheelDatas)
                         {
-                            // Stiffness is restored from every stored wheel data in turn, so the
-                            // values stored last are the ones this collider keeps.
+                            // Each collider gets back the stiffness stored for its own wheel.
+                            if (wheelData.wheel == wheel)
                             SetWheelSlipProperties(wheelData.forwardSlip.stiffness, wheelData.sidewaySlip.stiffness, wheel.collider);
                         }
                     }
@@ -1191,12 +1196,12 @@ public class VehicleControl : MonoBehaviour
 
             if (!wheel.tireObj.GetComponent<MeshRenderer>()) //if the wheel doesn't have any mesh renderers on it (so it's a parent object with models as child objects)
                 {
+                wheelcolliders.GetComponent<WheelCollider>().radius = 0;
                 foreach (MeshRenderer tireMesh in wheel.tireObj.GetComponentsInChildren<MeshRenderer>()) //divide each child mesh's height by the number of child meshes to estimate the radius
                     {
-                    // Each child mesh writes the radius in turn, so only the last child's height
-                    // divided by the child count is kept, then halved and corrected for the car's
-                    // scale.
-                    wheelcolliders.GetComponent<WheelCollider>().radius = tireMesh.bounds.size.y / wheel.tireObj.GetComponentsInChildren<MeshRenderer>().Length / 2 / transform.localScale.y; //set radius :D
+                    // The children's heights add up to their average, which is halved and
+                    // corrected for the car's scale.
+                    wheelcolliders.GetComponent<WheelCollider>().radius += tireMesh.bounds.size.y / wheel.tireObj.GetComponentsInChildren<MeshRenderer>().Length / 2 / transform.localScale.y; //set radius :D
                     }
                 }
             if (wheel.tireObj.GetComponent<MeshRenderer>()) //else, if it's one and that's on the same tired object, make the radius according to that mesh renderer

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /*********************************************************************************************
  *
@@ -16,8 +17,8 @@ public class VehicleDamageController : MonoBehaviour
     [Tooltip("the meshes that can be deformed")]
     public MeshFilter[] DeformMeshes;
 
-    // obtains the permanent position of the mesh verts for maintainability
-    private Vector3[] permaVerts;
+    // obtains the permanent position of each mesh's verts for maintainability
+    private Dictionary<MeshFilter, Vector3[]> permaVerts = new Dictionary<MeshFilter, Vector3[]>();
 
     // collision force multiplier
     [Tooltip("collision force multiplier")]
@@ -49,7 +50,7 @@ public class VehicleDamageController : MonoBehaviour
         foreach (MeshFilter meshes in DeformMeshes)
         {
             // Snapshot of the undamaged vertices, which Repair steers the mesh back toward.
-            permaVerts = meshes.mesh.vertices;
+            permaVerts[meshes] = meshes.mesh.vertices;
         }
     }
    
@@ -116,8 +117,8 @@ public class VehicleDamageController : MonoBehaviour
 
                     // The push is blended between pointing away from the impact and a flat pull
                     // toward the car centre, then turned into local space so it can be added to
-                    // the vertex.
-                    Vector3 inflDirLocal = Quaternion.Inverse(transform.rotation) * Vector3.Slerp(direction, dir, directionManipulator).normalized * damageForce;
+                    // the vertex, by the rotation of the mesh that holds it.
+                    Vector3 inflDirLocal = Quaternion.Inverse(DeformMeshes[i].transform.rotation) * Vector3.Slerp(direction, dir, directionManipulator).normalized * damageForce;
 
                     verts[j] += inflDirLocal;
                 }
@@ -143,7 +144,7 @@ public class VehicleDamageController : MonoBehaviour
                     // Each call closes a deltaTime * repairSpeed share of the remaining gap, so at
                     // 60 fps with speed 1 about a sixtieth per frame, slowing as the shape nears
                     // the original.
-                    verts[i] += (permaVerts[i] - verts[i]) * (Time.deltaTime * repairSpeed);
+                    verts[i] += (permaVerts[meshes][i] - verts[i]) * (Time.deltaTime * repairSpeed);
                 }
 
                 meshes.mesh.vertices = verts;

@@ -185,6 +185,9 @@ public class Weapon_Selection_Script : MonoBehaviour {
 	{
 		print ("Buy Pressing");
 		audio_Obj.playButtonClickSound();
+		// A vehicle already owned is not sold again.
+		if (PlayerPrefs.GetInt ("car_Buyed" + assigner) == 1)
+			return;
 		
 		print ("PP" + PlayerPrefs.GetInt ("Total_Earning"));
 

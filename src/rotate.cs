@@ -11,11 +11,11 @@ using UnityEngine;
 public class rotate : MonoBehaviour
 {
 
-    // Update is called once per frame
-    void Update()
+    // FixedUpdate is called once per physics step
+    void FixedUpdate()
     {
 			// Scaling by mass keeps the spin-up similar across bodies of different weight. Torque
-			// is added every frame.
+			// is added every physics step.
 			GetComponent<Rigidbody>().AddTorque (transform.up * 5000f * GetComponent<Rigidbody>().mass); 
 
         }

@@ -26,6 +26,7 @@ public class GifTests
         Assert.Equal(0.2f, gif.MyGif[1].m_delaySec, 3);
         Assert.True(File.Exists(Path.Combine(Play.Data, "promo_gif_1.png")));
         Assert.True(File.Exists(Path.Combine(Play.Data, "promo_gif_.txt")));
+        MyGifHandler.instance.Gifs.AddGif("endless", 0, gif.MyGif, 0, 2, 2); // a GIF that loops forever
 
         File.Delete(Path.Combine(Play.Assets, "promo.gif"));
         Play.Start(true, "promo.gif");
@@ -38,6 +39,7 @@ public class GifTests
         Assert.True(MyGifHandler.instance.Gifs.Exists("promo"));
         Assert.False(MyGifHandler.instance.Gifs.Exists("other"));
         Assert.Equal(2, MyGifHandler.instance.Gifs.Get("promo").MyGif.Count);
+        Assert.Equal(2, MyGifHandler.instance.Gifs.Get("endless").MyGif.Count);
     }
 
     [Fact]

@@ -74,6 +74,9 @@ public class MenuTests
         Play.Do("click Buy_Button_Pressed", "click Yes_Pressed");
         Assert.Equal(1, PlayerPrefs.GetInt("car_Buyed2"));
         Assert.Equal(500, PlayerPrefs.GetInt("Total_Earning"));
+        Play.Do("reward", "click Left_Button_Pressed", "click Buy_Button_Pressed");
+        Assert.Null(Play.Obj("Are_You_Sure"));
+        Assert.Equal(1500, PlayerPrefs.GetInt("Total_Earning"));
     }
 
     [Fact]

@@ -88,7 +88,14 @@ public class RaceTests
     [Fact]
     public void Handbrake_and_brake_hold_the_wheels_and_light_the_brake_lights()
     {
-        VehicleControl car = Play.Race();
+        Play.Start();
+        Play.Do("load main(Mobile)");
+        VehicleControl car = Play.Get<VehicleControl>("Player");
+        WheelCollider front = car.wheels[0].collider;
+        WheelFrictionCurve grip = front.sidewaysFriction;
+        grip.stiffness = 2;
+        front.sidewaysFriction = grip;
+        Play.Do("frames 1");
         Material lights = car.AudioAndEngineAttributes.brakeMat;
         Play.Do("click HandBrakes true", "drive 10 100 0 true", "frames 1");
         Assert.Equal(2500, car.wheels[3].collider.brakeTorque);
@@ -98,6 +105,23 @@ public class RaceTests
         Assert.Equal(1, lights.GetFloat("_Emission"));
         Play.Do("click SetThrottle 0", "frames 1");
         Assert.Equal(0, lights.GetFloat("_Emission"));
+        Assert.Equal(2, front.sidewaysFriction.stiffness);
+        Assert.Equal(1, car.wheels[3].collider.sidewaysFriction.stiffness);
+        // Above 20 m/s part throttle still drives.
+        Play.Do("click SetThrottle 0.5", "drive 25 300 0 true", "frames 40");
+        Assert.True(car.wheels[3].collider.motorTorque > 0);
+        Assert.Equal(0, car.wheels[3].collider.brakeTorque);
+    }
+
+    [Fact]
+    public void Cornering_hard_with_throttle_loses_rear_grip_after_slipTime_seconds()
+    {
+        VehicleControl car = Play.Race();
+        Play.Do("click SetThrottle 1", "click setSteer 1", "drive 10 300 0 true", "frames 100");
+        Assert.Equal(1, car.wheels[3].collider.sidewaysFriction.stiffness);
+        Play.Do("frames 50");
+        Assert.Equal(0.04f, car.wheels[3].collider.sidewaysFriction.stiffness, 3);
+        Assert.Equal(1, car.wheels[0].collider.sidewaysFriction.stiffness);
     }
 
     [Fact]
@@ -137,7 +161,14 @@ public class RaceTests
     [Fact]
     public void Collision_dents_the_body_near_the_contact_and_repair_moves_it_back()
     {
-        Play.Race();
+        Play.Start();
+        Play.Do("load main(Mobile)");
+        MeshFilter wing = new GameObject("Spoiler").AddComponent<MeshFilter>();
+        wing.transform.position = new Vector3(0, 1.5f, -2);
+        wing.transform.rotation = Quaternion.Euler(0, 90, 0);
+        wing.mesh.vertices = new[] { new Vector3(1, 0, 0) };
+        Play.Get<VehicleDamageController>("Player").DeformMeshes = new[] { Play.Get<MeshFilter>("Body"), wing };
+        Play.Do("frames 1");
         Mesh body = Play.Get<MeshFilter>("Body").mesh;
         Vector3[] whole = body.vertices;
         Play.Do("click Repair true", "frames 5");
@@ -146,8 +177,14 @@ public class RaceTests
         Vector3[] dented = body.vertices;
         Assert.True((dented[7] - whole[7]).magnitude > 0.2f);
         Assert.Equal(whole[0], dented[0]);
+        // The spoiler, turned a quarter, is pushed toward the car (its own -x), not sideways.
+        Play.Do("hit Player 0 1.5 -3.3 40");
+        Vector3 bent = wing.mesh.vertices[0];
+        Assert.True(bent.x < 0.8f);
+        Assert.Equal(0, bent.z, 3);
         Play.Do("click Repair true", "frames 50");
         Assert.True((body.vertices[7] - whole[7]).magnitude < (dented[7] - whole[7]).magnitude / 2);
+        Assert.True(wing.mesh.vertices[0].x > (1 + bent.x) / 2);
     }
 
     [Fact]
@@ -165,7 +202,7 @@ public class RaceTests
         Play.Do("release v");
         car.GetComponent<Rigidbody>().velocity = new Vector3(8, 0, 10);
         Play.Do("frames 100");
-        Assert.Equal(10, cam.eulerAngles.z, 1);
+        Assert.Equal(15, cam.eulerAngles.z, 1);
         car.gameObject.SetActive(false);
         Assert.DoesNotContain("Error", Play.Do("frames 5"));
     }
@@ -292,12 +329,12 @@ public class RaceTests
         {
             GameObject part = new GameObject("Part");
             part.transform.parent = tire.transform;
-            part.AddComponent<MeshRenderer>().bounds = new Bounds(Vector3.zero, new Vector3(1, 1, 1));
+            part.AddComponent<MeshRenderer>().bounds = new Bounds(Vector3.zero, new Vector3(1, 1 - 0.4f * i, 1));
         }
         VehicleControl kart = new GameObject("Kart").AddComponent<VehicleControl>();
         kart.wheels = new[] { new CarWheel { tireObj = tire.transform } };
         Scenes.ContextMenuItem(kart, "Generate and assign Wheel Colliders");
-        Assert.Equal(0.25f, kart.wheels[0].collider.radius, 3);
+        Assert.Equal(0.4f, kart.wheels[0].collider.radius, 3);
     }
 
     [Fact]
