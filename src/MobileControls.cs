@@ -17,7 +17,7 @@ public class MobileControls : MonoBehaviour
     {
         // Assumes a VehicleControlInput exists in the scene with a VehicleControl on the same
         // object; otherwise every later call fails on a null vehicle.
-        inspectedVehicle = (VehicleControl)FindObjectOfType<VehicleControlInput>().GetComponent<VehicleControl>();
+        inspectedVehicle = FindObjectOfType<VehicleControlInput>().GetComponent<VehicleControl>();
     }
 
 

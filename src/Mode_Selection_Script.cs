@@ -11,7 +11,7 @@ public class Mode_Selection_Script : MonoBehaviour {
 		Time.timeScale = 1;
 		AudioListener.volume = 1;
 		audio_Obj = GameObject.Find ("Script_Holder").GetComponent<AudioScript> ();
-		audio_Obj.playMusic ((-1));
+		audio_Obj.playMusic (-1);
 	}
 
 	public void Level_Mode_Pressed () {

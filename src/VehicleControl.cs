@@ -1097,7 +1097,7 @@ public class VehicleControl : MonoBehaviour
                 
                 for (int i = 0; i < other.contacts.Length; i++) //start instantiating as many particles as contact points
                 {
-                    GameObject crashParticle = Instantiate(CrashEffects.collisionParticles[Random.Range(0, CrashEffects.collisionParticles.Length)], other.contacts[i].point, Quaternion.identity) as GameObject;
+                    GameObject crashParticle = Instantiate(CrashEffects.collisionParticles[Random.Range(0, CrashEffects.collisionParticles.Length)], other.contacts[i].point, Quaternion.identity);
                     Destroy(crashParticle, 1.5f);
                 }
             }
@@ -1120,7 +1120,7 @@ public class VehicleControl : MonoBehaviour
             {
                 for (int i = 0; i < other.contacts.Length; i++)
                 {
-                    GameObject crashParticle = Instantiate(CrashEffects.collisionParticles[Random.Range(0, CrashEffects.collisionParticles.Length)],other.contacts[i].point, Quaternion.identity) as GameObject;
+                    GameObject crashParticle = Instantiate(CrashEffects.collisionParticles[Random.Range(0, CrashEffects.collisionParticles.Length)],other.contacts[i].point, Quaternion.identity);
                     Destroy(crashParticle, 1);
                 }
             }

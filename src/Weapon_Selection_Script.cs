@@ -67,7 +67,7 @@ public class Weapon_Selection_Script : MonoBehaviour {
 		Loading_Image.SetActive (false);
 		
 		audio_Obj = GameObject.Find ("Script_Holder").GetComponent<AudioScript> ();
-		audio_Obj.playMusic ((-1));
+		audio_Obj.playMusic (-1);
 		
 		AudioListener.volume = 1;
 		// Vehicle 0 is always owned. Other vehicles get a 0 flag only when no flag exists yet, so
