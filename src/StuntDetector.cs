@@ -67,13 +67,11 @@ public class StuntDetector : MonoBehaviour {
 	void DetectDrift() {
 		// render drift score
 		foreach (WheelCollider wheel in inspectedWheels) { // determine if the car is drifting, and how long it has been drifting
-			WheelCollider inspectedWheel = wheel;
-			
 			WheelHit wheelhit;
-			inspectedWheel.GetGroundHit(out wheelhit);
+			wheel.GetGroundHit(out wheelhit);
 			
 			WheelHit wheelhit2;
-			inspectedWheel.GetGroundHit(out wheelhit2);
+			wheel.GetGroundHit(out wheelhit2);
 
 			// Both hits come from the same wheel, so this average equals that wheel's own
 			// sidewaysSlip.
@@ -137,8 +135,7 @@ public class StuntDetector : MonoBehaviour {
 	/// </summary>
 	void DetectAir() {
 		foreach (WheelCollider wheel in inspectedWheels) { // determine if the car is off the ground at certain velocity
-			WheelCollider inspectedWheel = wheel;
-			if ((!inspectedWheel.isGrounded) && (rb.velocity.magnitude > 10)) {
+			if ((!wheel.isGrounded) && (rb.velocity.magnitude > 10)) {
 				jumping = true;
 			}
 			else {
