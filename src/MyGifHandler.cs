@@ -132,7 +132,6 @@ public class MyGifHandler : MonoBehaviour {
             int height = -1;
             if (File.Exists (path + ".txt")) {
                 string[] txtlines = File.ReadAllLines (path + ".txt");
-                int index = 5;
                 name = txtlines [0];
                 id = int.Parse (txtlines [1]);
                 loopcount = int.Parse (txtlines [2]);
