@@ -84,8 +84,8 @@ public class MyGifHandler : MonoBehaviour {
 
     public bool ExistInArray (string PackageName)
     {
-        foreach (MyGifManager test in Gifs.allGifs) {
-            if (test.Name == PackageName) {
+        foreach (MyGifManager gif in Gifs.allGifs) {
+            if (gif.Name == PackageName) {
                 return true;
             }
         }
@@ -112,9 +112,9 @@ public class MyGifHandler : MonoBehaviour {
 
     public MyGifManager GetFromArray (string PackageName)
     {
-        foreach (MyGifManager test in Gifs.allGifs) {
-            if (test.Name == PackageName) {
-                return test;
+        foreach (MyGifManager gif in Gifs.allGifs) {
+            if (gif.Name == PackageName) {
+                return gif;
             }
         }
         return null;

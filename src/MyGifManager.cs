@@ -122,7 +122,7 @@ public class MyGifs{
             loopcount = int.Parse (txtlines [2]);
             width = int.Parse (txtlines [3]);
             height = int.Parse (txtlines [4]);
-            List<UniGif.GifTexture> gfftextures = new List<UniGif.GifTexture> ();
+            List<UniGif.GifTexture> gifTextures = new List<UniGif.GifTexture> ();
             for (int i = 0; i < txtlines.Length - 5; i++) { // one delay line a frame
                 if (File.Exists (path + i + TextureExtention)) {
                     byte[] bytes = File.ReadAllBytes (path + i + TextureExtention);
@@ -130,14 +130,14 @@ public class MyGifs{
                     texture2D.LoadImage (bytes);
                     if (txtlines [index] != null) {
                         // byte to string parsing: content[index] 
-                        gfftextures.Add (new UniGif.GifTexture (texture2D, float.Parse (txtlines [index])));
+                        gifTextures.Add (new UniGif.GifTexture (texture2D, float.Parse (txtlines [index])));
                     } else {
-                        gfftextures.Add (new UniGif.GifTexture (texture2D, 0f));
+                        gifTextures.Add (new UniGif.GifTexture (texture2D, 0f));
                     }
                     index++;
                 }
             }
-            MyGifManager mgm = new MyGifManager (name, id, gfftextures, loopcount, width, height);
+            MyGifManager mgm = new MyGifManager (name, id, gifTextures, loopcount, width, height);
             // store it on Session level
             allGifs.Add (mgm);
             return mgm;

@@ -325,24 +325,24 @@ public class VehicleControl : MonoBehaviour
     // This function creates a speaker object for audio playback and default settings
     public AudioSource SetupSound(string name, float dist, float volume, AudioClip clip, bool loop, bool destroy)
     {
-        GameObject test = new GameObject(name);
-        test.transform.position = transform.position;
-        test.transform.rotation = transform.rotation;
-        test.transform.parent = transform;
-        test.AddComponent<AudioSource>();
-        test.GetComponent<AudioSource>().clip = clip;
-        test.GetComponent<AudioSource>().minDistance = dist;
-        test.GetComponent<AudioSource>().volume = volume;
-        test.GetComponent<AudioSource>().loop = loop;
-        test.GetComponent<AudioSource>().spatialBlend = 1;
-        test.GetComponent<AudioSource>().dopplerLevel = 0;
-        test.GetComponent<AudioSource>().Play();
+        GameObject speaker = new GameObject(name);
+        speaker.transform.position = transform.position;
+        speaker.transform.rotation = transform.rotation;
+        speaker.transform.parent = transform;
+        speaker.AddComponent<AudioSource>();
+        speaker.GetComponent<AudioSource>().clip = clip;
+        speaker.GetComponent<AudioSource>().minDistance = dist;
+        speaker.GetComponent<AudioSource>().volume = volume;
+        speaker.GetComponent<AudioSource>().loop = loop;
+        speaker.GetComponent<AudioSource>().spatialBlend = 1;
+        speaker.GetComponent<AudioSource>().dopplerLevel = 0;
+        speaker.GetComponent<AudioSource>().Play();
         if(destroy)
         {
             // Destroy-after-play is timed to the clip length, so a destroying sound needs a clip.
-            Destroy(test, clip.length);
+            Destroy(speaker, clip.length);
         }
-        return test.GetComponent<AudioSource>();
+        return speaker.GetComponent<AudioSource>();
     }
     // applies center of mass to rigidbody component
     private void LateUpdate()
